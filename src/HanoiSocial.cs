@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.Impl;
+using Range = UnityEngine.SocialPlatforms.Range;
 
 
 /// <summary>
@@ -194,7 +195,7 @@ public class HanoiSocial
 
 
     // Connect to a remote server and report local results.
-    public void SetRemotePlatform(ISocialPlatform remote, bool autoSubmit, int remoteId) {
+    public void SetRemotePlatform(ISocialPlatform remote, bool autoSubmit = true, int remoteId = REMOTEID) {
         this.remotePlatform = remote;
         this.autoSubmitToRemote = autoSubmit;
         this.remoteId = remoteId;

@@ -780,6 +780,13 @@ namespace com.garlebex.shapes
         }
     }
 
+    /// <summary>
+    /// One piece of a fold; MeshFactory.CreateMesh builds each kind by its type.
+    /// </summary>
+    public abstract class Part
+    {
+    }
+
     public class RotationSection : Part
     {
         public Path section;
