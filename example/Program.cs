@@ -44,6 +44,7 @@ public class Program
 			break;
 		case "button":
 			if (!Engine.Click(arg)) Console.WriteLine("No button: " + arg);
+			Engine.Frame();
 			break;
 		case "mouse":
 			string[] mouse = arg.Split(' ');

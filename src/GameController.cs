@@ -972,13 +972,14 @@ public class GameController : MonoBehaviour
             stacks[2].Add(disc);
         }
 
-        // The hovered disc is assigned to its tower and then removed from that tower's list,
-        // matching the state after removeTop.
+        // The hovered disc is lifted over its tower and removed from that tower's list, matching
+        // the state after removeTop.
         if (state.hoverDisc >= 0)
         {
             var disc = disclist[state.hoverDisc] as DiscController;
             hover = disc;
             hover.SetStack(state.hoverTower);
+            hover.Hover(state.hoverTower);
             stacks[state.hoverTower].Remove(disc);
         }
 

@@ -170,8 +170,9 @@ public class HanoiSocial
         // Create achievements
         foreach (AchievementDescription desc in a_all) {
             XMLAchievementDescription achievement_description = platform.GetOrCreateAchievementDescription(desc.id);
-            // Each description is created here so that it exists in local storage.
-            achievement_description.ReadFrom(achievement_description);
+            // Each description is created here so that it exists in local storage, with the
+            // title, texts and points of the description beside it.
+            achievement_description.ReadFrom(desc);
         }
     }
 

@@ -41,7 +41,7 @@ internal class Play : IDisposable
 
 	public void NewGame()
 	{
-		Do("tap", "button Start New Game", "wait 0.1");
+		Do("tap", "button Start New Game");
 		Assert.False(game.IsDemoMode());
 	}
 

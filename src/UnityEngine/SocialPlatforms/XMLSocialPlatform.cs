@@ -144,9 +144,6 @@ namespace UnityEngine.SocialPlatforms
 			xmlAchievement.id = desc.id;
 			xmlAchievement.lastReportedDate = desc.lastReportedDate;
 			xmlAchievement.percentCompleted = desc.percentCompleted;
-			// GetOrCreateAchievement has already added this entry to the list, so the list ends up
-			// holding it twice.
-			achievements.Add (xmlAchievement);
 		}
 		
 		public XMLAchievement GetAchievement (string id)
