@@ -20,6 +20,8 @@ internal class Play : IDisposable
 		if (prefsJson != null) File.WriteAllText(this.prefsFile, prefsJson);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", this.prefsFile);
 		Console.SetOut(output);
+		// As at a new start of the program, no one is signed in to the Play Games stand-in.
+		if (GooglePlayGames.PlayGamesPlatform.Instance != null) GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 		scene = GameScene.Build();
 		Engine.Frame();
 		Engine.Frame();
