@@ -87,7 +87,7 @@ public class GameScene
 	/// <summary>
 	/// The shapes library's example: an object for each Shapes preset, and a RoundEdgeDiscMesh.
 	/// </summary>
-	public static void BuildShapes()
+	public static RoundEdgeDiscMesh BuildShapes()
 	{
 		Engine.Reset();
 		MeshFactory factory = new MeshFactory();
@@ -101,6 +101,7 @@ public class GameScene
 			n++;
 		}
 		GameObject disc = new GameObject("RoundEdgeDisc");
+		disc.transform.position = new Vector3(0, 0, -1.5f);
 		disc.AddComponent<MeshFilter>();
 		disc.AddComponent<MeshRenderer>();
 		RoundEdgeDiscMesh round = disc.AddComponent<RoundEdgeDiscMesh>();
@@ -108,6 +109,7 @@ public class GameScene
 		round.outerRadius = 0.5f;
 		round.discRadius = 0.1f;
 		new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(5, 6, -6);
+		return round;
 	}
 
 	private static GameObject Inactive(string name)

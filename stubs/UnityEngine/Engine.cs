@@ -160,8 +160,10 @@ namespace UnityEngine
 				MeshFilter filter = go.GetComponent<MeshFilter>();
 				if (filter != null && filter.mesh != null) {
 					Bounds b = filter.mesh.bounds;
-					sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  Mesh {0} at {1}: {2} vertices, x {3:F2}..{4:F2}\n",
-						go.name, go.transform.position, filter.mesh.vertices.Length, b.min.x, b.max.x);
+					Renderer renderer = go.GetComponent<Renderer>();
+					sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  Mesh {0} at {1}: {2} vertices, x {3:F2}..{4:F2}{5}\n",
+						go.name, go.transform.position, filter.mesh.vertices.Length, b.min.x, b.max.x,
+						renderer == null || renderer.material == null ? "" : ", material " + renderer.material.name);
 				}
 				Camera camera = go.GetComponent<Camera>();
 				if (camera != null && camera.enabled) {
