@@ -63,5 +63,6 @@ internal class Play : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
+		Assert.DoesNotContain("Exception: ", Output);
 	}
 }

@@ -38,17 +38,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public float time;
-		public bool isPlaying;
 
 		public void Play()
 		{
-			isPlaying = true;
 			Debug.Log("Audio " + name + " plays" + (clip == null ? "" : " " + clip.name));
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 			Debug.Log("Audio " + name + " stops");
 		}
 	}

@@ -65,7 +65,7 @@ namespace UnityEngine
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			axis.Normalize();
-			float half = angle * Mathf.Deg2Rad / 2;
+			float half = angle * Mathf.PI / 360;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
@@ -127,7 +127,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }

@@ -113,7 +113,7 @@ namespace UnityEngine.SocialPlatforms.Impl
 			this.points = points;
 		}
 
-		public string id { get; set; }
+		public string id { get; private set; }
 		public string title { get; private set; }
 		public Texture2D image { get; private set; }
 		public string achievedDescription { get; private set; }

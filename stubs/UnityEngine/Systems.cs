@@ -72,7 +72,7 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception)
 		{
-			Console.WriteLine("Exception: " + exception);
+			Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message);
 		}
 	}
 
