@@ -68,7 +68,7 @@ public class GameScene
 	/// <summary>
 	/// The screenshot scene: PopulateScreenshot stacks discs made from its template.
 	/// </summary>
-	public static PopulateScreenshot BuildScreenshot()
+	public static void BuildScreenshot()
 	{
 		Engine.Reset();
 		GameObject template = Inactive("Disc");
@@ -81,7 +81,6 @@ public class GameScene
 		populate.templateDisc = template;
 		populate.discs = new GameObject("Discs");
 		new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0, 2, -5);
-		return populate;
 	}
 
 	/// <summary>

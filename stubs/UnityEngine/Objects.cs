@@ -169,7 +169,7 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
+		private Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 		internal List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
