@@ -136,7 +136,6 @@ namespace UnityEngine
 
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		internal Component Clone()
 		{
