@@ -103,6 +103,21 @@ public class SavedTests
 	}
 
 	[Fact]
+	public void AnAddedDescriptionStandsOnceWithItsOwnUnachievedText()
+	{
+		XMLSocialPlatform platform = new XMLSocialPlatform();
+		XMLAchievementDescription desc = new XMLAchievementDescription();
+		desc.id = "a1";
+		desc.achievedDescription = "done";
+		desc.unachievedDescription = "not yet";
+		platform.AddAchievementDescription(desc);
+
+		IAchievementDescription[] loaded = null;
+		platform.LoadAchievementDescriptions(descs => loaded = descs);
+		Assert.Equal("not yet", Assert.Single(loaded).unachievedDescription);
+	}
+
+	[Fact]
 	public void ARestoredLiftedDiscDropsOnTheClickedTower()
 	{
 		string file;

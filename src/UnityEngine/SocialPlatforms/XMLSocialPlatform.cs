@@ -71,16 +71,13 @@ namespace UnityEngine.SocialPlatforms
 				
 		public void AddAchievementDescription (IAchievementDescription desc)
 		{
-			// The description is already added to the list by GetOrCreateAchievementDescription.
-			// The Add at the end puts it in a second time.
 			XMLAchievementDescription xmlDesc = GetOrCreateAchievementDescription (desc.id);
 			xmlDesc.achievedDescription = desc.achievedDescription;
 			xmlDesc.hidden = desc.hidden;
 			xmlDesc.image = desc.image;
 			xmlDesc.points = desc.points;
 			xmlDesc.title = desc.title;
-			xmlDesc.unachievedDescription = desc.achievedDescription;
-			achievementDescriptions.Add (xmlDesc);
+			xmlDesc.unachievedDescription = desc.unachievedDescription;
 		}
 		
 		public XMLAchievementDescription GetAchievementDescription (string id)
