@@ -146,7 +146,6 @@ public class GameController : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogException(e);
-            xmlSocialPlatform = new UnityEngine.SocialPlatforms.XMLSocialPlatform();
         }
 
         
@@ -410,7 +409,8 @@ public class GameController : MonoBehaviour
     {
         var back = Input.GetKeyUp(KeyCode.Mouse0);
 
-        if(menu == Menu.ExitDialog && back)
+        // A tap on the Exit? button is left to OnGUI, which runs after LateUpdate.
+        if(menu == Menu.ExitDialog && back && !new Rect(500 * sw, 500 * sh, 600 * sw, 200 * sh).Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
         {
             MenuBack();
             return;
@@ -801,6 +801,8 @@ public class GameController : MonoBehaviour
     IEnumerator StartNextLevel()
     {
         yield return new WaitForSeconds(3); // We wait a while, so the player has time to read the current level score.
+        // A level started during the wait ends this win, and only the music goes back.
+        if (!gameWon) { gameMusic.Play(); victoryMusic.Stop(); yield break; }
 
         // The stacks are rebuilt by animating every disc back onto tower 0, largest first, so
         // visuals and lists agree before InitLevel.
@@ -810,7 +812,7 @@ public class GameController : MonoBehaviour
 
         int count = disclist.Count;
 
-        for (int n = count - 1; n >= 0; n--)
+        for (int n = count - 1; n >= 0 && gameWon; n--)
         {
             // The wait runs from 0.36s for the last (widest) disc down to 0.12s for disc 0. With
             // one disc this divides by zero.
@@ -832,9 +834,9 @@ public class GameController : MonoBehaviour
         victoryMusic.Stop();
 
 
-        // When the level was won, moves is always positive. This guard keeps the next level from
-        // starting if state was reset during the wait.
-        if (moves > 0)
+        // A level started during the wait clears gameWon. This guard keeps the next level from
+        // starting then.
+        if (gameWon)
         {
             InitLevel(currentLevel + 1);
             SaveGame();

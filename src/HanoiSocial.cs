@@ -243,8 +243,8 @@ public class HanoiSocial
     public bool AddLevelScore(int level, int levelScore) {
         bool newScore = false;
 
-        // Only levels 3 to 20 have boards and achievements; anything else changes nothing.
-        if (level < 3 || level > 20) {
+        // Only levels 3 to 19 have boards and achievements; anything else changes nothing.
+        if (level < 3 || level > 19) {
             return false;
         }
 
@@ -419,7 +419,7 @@ public class HanoiSocial
 
         // Sync to Remote if completed and hasn't yet been reported to remote.
         if(completed >= 100.0 && autoSubmitToRemote && remotePlatform != null) {
-            remotePlatform.ReportProgress(A_DEMO, increment, delegate(bool ok) {
+            remotePlatform.ReportProgress(A_DEMO, completed, delegate(bool ok) {
                 if(ok) {
                     ((XMLAchievement)achievement).ReportedToRemoted(remoteMask);
                 }

@@ -36,6 +36,11 @@ public class GameTests
 			Assert.False(play.Do("key Escape"));
 			Assert.Contains("XMLSocialPlatform LocalUser", play.Output);
 		}
+		using (Play play = new Play()) {
+			play.NewGame();
+			play.Do("key Escape");
+			Assert.False(play.Do("button Exit?"));
+		}
 	}
 
 	[Fact]
@@ -83,6 +88,16 @@ public class GameTests
 			play.Do("wait 6");
 			Assert.Equal(4, play.game.currentLevel);
 			Assert.Equal(new int[] { 4, 0, 0 }, play.Stacks());
+		}
+		// A restart during the wait after a win keeps the restarted level and its moves.
+		using (Play play = new Play()) {
+			play.NewGame();
+			play.Keys("13" + "12" + "32" + "13" + "21" + "23" + "13");
+			play.Do("wait 1", "button Menu", "button Restart Level");
+			play.Keys("12");
+			play.Do("wait 6");
+			Assert.Equal(3, play.game.currentLevel);
+			Assert.Equal(new int[] { 2, 1, 0 }, play.Stacks());
 		}
 	}
 

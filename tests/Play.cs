@@ -11,6 +11,10 @@ internal class Play : IDisposable
 {
 	public GameScene scene;
 	public string prefsFile;
+	/// <summary>
+	/// Set by a test that makes the game log an exception.
+	/// </summary>
+	public bool exceptionExpected;
 	private StringWriter output = new StringWriter();
 	private TextWriter console = Console.Out;
 
@@ -63,6 +67,6 @@ internal class Play : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
-		Assert.DoesNotContain("Exception: ", Output);
+		if (!exceptionExpected) Assert.DoesNotContain("Exception: ", Output);
 	}
 }

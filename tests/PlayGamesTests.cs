@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using GooglePlayGames.BasicApi;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -23,6 +25,45 @@ public class PlayGamesTests
 			Assert.Contains("Button Leaderb.\n  Button Achievs.\n  Button SignOut", Engine.Screen());
 			play.Do("button Achievs.");
 			Assert.Contains("  " + HanoiSocial.A_DEMO + " ", play.Output);
+
+			play.Do("wait 301", "button Achievs.");
+			Assert.Contains("  " + HanoiSocial.A_DEMO + " 100%", play.Output);
+		}
+	}
+
+	private class FailingClient : IPlayGamesClient
+	{
+		public void Authenticate(Action<bool> callback) { throw new InvalidOperationException("sign-in failed"); }
+		public bool IsAuthenticated() { return false; }
+		public void SignOut() {}
+		public string GetUserId() { return string.Empty; }
+		public string GetUserDisplayName() { return string.Empty; }
+	}
+
+	[Fact]
+	public void AFailedSignInAtTheStartKeepsTheSavedScores()
+	{
+		string file;
+		using (Play play = new Play()) {
+			play.NewGame();
+			play.Keys(Solve3);
+			play.Do("quit");
+			file = play.prefsFile;
+		}
+		PlayerPrefs.SetInt("SignedIn", 1);
+		PlayerPrefs.Save();
+		FieldInfo client = typeof(PlayGamesPlatform).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance);
+		object signIn = client.GetValue(PlayGamesPlatform.Activate());
+		client.SetValue(PlayGamesPlatform.Activate(), new FailingClient());
+		try {
+			using (Play play = new Play(null, file)) {
+				play.exceptionExpected = true;
+				play.Do("quit");
+				Assert.Contains("sign-in failed", play.Output);
+				Assert.Contains(HanoiSocial.L_SCORE, File.ReadAllText(file).Split("LeaderboardIds")[1]);
+			}
+		} finally {
+			client.SetValue(PlayGamesPlatform.Activate(), signIn);
 		}
 	}
 

@@ -91,15 +91,29 @@ public class SavedTests
 	}
 
 	[Fact]
-	public void AnAchievementStandsOnceAfterSaveAndLoad()
+	public void AnAchievementStandsOnceAndABoardKeepsItsScoresAfterSaveAndLoad()
 	{
 		using (Play play = new Play()) {
 			XMLSocialPlatform platform = new XMLSocialPlatform();
 			platform.ReportProgress("a", 100, null);
+			XMLScore friend = new XMLScore();
+			friend.userID = "friend";
+			friend.value = 70;
+			platform.GetOrCreateLeaderboard("b").ReportScore("friend", friend);
 			platform.Save();
 
-			Assert.Single(XMLSocialPlatform.Load().achievements);
+			XMLSocialPlatform loaded = XMLSocialPlatform.Load();
+			Assert.Single(loaded.achievements);
+			Assert.Equal(70, loaded.GetLeaderboard("b").GetScore("friend").value);
 		}
+	}
+
+	[Fact]
+	public void LevelTwentyHasNoBoardAndScoresNothing()
+	{
+		HanoiSocial social = new HanoiSocial();
+		social.InitLocalPlatform(new XMLSocialPlatform());
+		Assert.False(social.AddLevelScore(20, 500));
 	}
 
 	[Fact]

@@ -40,6 +40,20 @@ public class ShapesTests
 		Assert.InRange(mesh.bounds.max.x, 0.89f, 0.91f);
 	}
 
+	[Fact]
+	public void SplitGivesOnePartPerSideTheSquaresCornersFaceTheirSidesAndQualityStopsAtTheTable()
+	{
+		Path[] sides = Path.NAngle(4, 1).Split();
+		Assert.Equal(4, sides.Length);
+		Assert.All(sides, side => Assert.Equal(2, side.points.Count));
+		Assert.Equal(2, Path.Arc(3, 1, 0, 90, true).Split().Length);
+
+		Path square = Path.RoundEndedSquare(1, 3, 0);
+		Assert.Equal(270, square.points[4].normal, 3);
+
+		Assert.Throws<System.ArgumentException>(() => new MeshFactory().SetQuality(6));
+	}
+
 	internal static void AssertTrianglesWithin(Mesh mesh)
 	{
 		Assert.NotEmpty(mesh.triangles);

@@ -71,6 +71,7 @@ namespace UnityEngine
 		public static Matrix4x4 matrix;
 		public static GUISkin skin = new GUISkin();
 		internal static List<string> drawn = new List<string>();
+		internal static Dictionary<string, Rect> buttons = new Dictionary<string, Rect>();
 		internal static string click;
 		internal static bool clicked;
 
@@ -87,6 +88,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text)
 		{
 			drawn.Add("Button " + text);
+			buttons[text] = position;
 			if (click == null || !text.StartsWith(click)) return false;
 			click = null;
 			clicked = true;

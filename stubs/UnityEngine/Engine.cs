@@ -78,6 +78,7 @@ namespace UnityEngine
 				if (b.started) Call(b, "LateUpdate");
 			}
 			GUI.drawn.Clear();
+			GUI.buttons.Clear();
 			foreach (MonoBehaviour b in Behaviours()) {
 				if (b.started) Call(b, "OnGUI");
 			}
@@ -86,6 +87,7 @@ namespace UnityEngine
 			}
 			destroying.Clear();
 			Input.released.Clear();
+			Input.mousePosition = Vector3.zero;
 			GUI.click = null;
 			Time.now += Time.deltaTime;
 		}
@@ -111,11 +113,17 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Clicks the GUI button whose label starts with the text, which is also a mouse release.
-		/// Returns false when no such button was drawn in that frame.
+		/// Clicks the GUI button whose label starts with the text, which is also a mouse release
+		/// over the button as the last frame drew it (the GUI's scale is 1 on this 1600x1200
+		/// screen). Returns false when no such button was drawn in that frame.
 		/// </summary>
 		public static bool Click(string label)
 		{
+			foreach (KeyValuePair<string, Rect> b in GUI.buttons) {
+				if (!b.Key.StartsWith(label)) continue;
+				Input.mousePosition = new Vector3(b.Value.x + b.Value.width / 2, UnityEngine.Screen.height - b.Value.y - b.Value.height / 2, 0);
+				break;
+			}
 			GUI.click = label;
 			GUI.clicked = false;
 			Input.released.Add(KeyCode.Mouse0);

@@ -15,6 +15,11 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> released = new HashSet<KeyCode>();
 
 		/// <summary>
+		/// In pixels from the bottom left: where the host clicked a button, else the corner.
+		/// </summary>
+		public static Vector3 mousePosition;
+
+		/// <summary>
 		/// True for the one frame after the host released the key.
 		/// </summary>
 		public static bool GetKeyUp(KeyCode key)

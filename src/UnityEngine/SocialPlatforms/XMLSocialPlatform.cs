@@ -108,7 +108,7 @@ namespace UnityEngine.SocialPlatforms
 			// no local score.
 			xmlBoard.localUserScore = XMLScore.CopyFrom (desc.localUserScore);
 			xmlBoard.range = desc.range;
-			xmlBoard.scores = null;
+			xmlBoard.scores = desc.scores;
 			xmlBoard.timeScope = desc.timeScope;
 			xmlBoard.title = desc.title;
 			xmlBoard.userScope = desc.userScope;
@@ -141,6 +141,8 @@ namespace UnityEngine.SocialPlatforms
 			xmlAchievement.id = desc.id;
 			xmlAchievement.lastReportedDate = desc.lastReportedDate;
 			xmlAchievement.percentCompleted = desc.percentCompleted;
+			if (desc is XMLAchievement)
+				xmlAchievement.reportedToRemote = ((XMLAchievement)desc).reportedToRemote;
 		}
 		
 		public XMLAchievement GetAchievement (string id)

@@ -142,6 +142,7 @@ public class Path {
 						edit.points.Add (item);
 						paths.Add (edit);
 						edit = new Path ();
+						edit.closedCircuit = false;
 					} else {
 						edit.points.Clear ();
 						edit.points.Add (item);
@@ -199,11 +200,11 @@ public class Path {
 		Path p = Clone().CloseCircuit ();
 
 		// This first pass counts the parts to size the array. A part starts at the first point and
-		// after every marked point.
+		// after every marked point but the last one.
 		int s = 0;
 		bool addNew = false;
 		for (int i = 0; i < p.points.Count; i++) {
-			if (!addNew) {
+			if (!addNew && (i == 0 || i < p.points.Count - 1)) {
 				s++;
 				addNew = true;
 			}
@@ -223,6 +224,10 @@ public class Path {
 		Path pn = null;
 		for (int i = 0; i < p.points.Count; i++) {
 			CircularCoord c = p.points [i];
+			// The last point has ended the last part already.
+			if (pn == null && j == s) {
+				break;
+			}
 			if (pn == null) {
 				pp [j++] = pn = new Path ();
 				pn.closedCircuit = false;
@@ -230,9 +235,11 @@ public class Path {
 			pn.points.Add (c);
 			if (c.endOfLineSegment) {
 				// Each part also takes the point after its end mark, so neighbouring parts share
-				// that vertex.
+				// that vertex. The last point has none after it.
 				int z = ((i + 1) % p.points.Count);
-				pn.points.Add (p.points [z]);
+				if (z > 0) {
+					pn.points.Add (p.points [z]);
+				}
 				pn = null;
 			}
 		}
@@ -453,7 +460,7 @@ public class Path {
 		path.CloseLine ();
 
 		da += 90;
-		path.LineTo (da, da - 90, 1.4142135f * hlf);
+		path.LineTo (da, da - 45, 1.4142135f * hlf);
 		path.CloseLine ();
 
 		path.closedCircuit = true;

@@ -157,7 +157,7 @@ namespace com.garlebex.shapes
             mesh.RecalculateBounds();
 
             // Generate uvs
-            float max = Mathf.Max(mesh.bounds.extents.x, mesh.bounds.extents.y);
+            float max = Mathf.Max(mesh.bounds.extents.x, mesh.bounds.extents.z);
             Vector2[] uvs = new Vector2[vertices.Length];
             Vector4[] tangents = new Vector4[vertices.Length];
 
@@ -321,8 +321,8 @@ namespace com.garlebex.shapes
 
         public void SetQuality(int level)
         {
-            if (level < 0 || level > 7)
-                throw new System.ArgumentException("Quality level must be within 0..7");
+            if (level < 0 || level > 5)
+                throw new System.ArgumentException("Quality level must be within 0..5");
             meshQuality = MeshQuality.MQ_LEVEL[level];
         }
 
