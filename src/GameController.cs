@@ -6,7 +6,7 @@ public class GameController : MonoBehaviour
 
 	public const string KEY_HINTS = "H9x_c";
 	
-    private const int Initial_Hints = 0;
+    private const int INITIAL_HINTS = 0;
 
     
     public GameObject templateDisc;
@@ -80,7 +80,7 @@ public class GameController : MonoBehaviour
 
         sw = Screen.width / (float)1600.0;
         sh = Screen.height / (float)1200.0;
-        GUIsF = new Vector3(sw, sh, 1);
+        guiScale = new Vector3(sw, sh, 1);
         
 
         // Init (only) the remote PlayGames platform.
@@ -176,7 +176,7 @@ public class GameController : MonoBehaviour
     {
         // The GUI is laid out on a 1600x1200 virtual canvas and scaled to the screen, so all Rect
         // values below are in those units.
-        GUI.matrix = Matrix4x4.TRS(new Vector3(GUIsF.x, GUIsF.y, 0), Quaternion.identity, GUIsF);
+        GUI.matrix = Matrix4x4.TRS(new Vector3(guiScale.x, guiScale.y, 0), Quaternion.identity, guiScale);
         GUI.skin.font = guifont;
         
         
@@ -505,7 +505,7 @@ public class GameController : MonoBehaviour
     
     private float sw;
     private float sh;
-    private Vector3 GUIsF;
+    private Vector3 guiScale;
 
     private void InitLevel(int discCount)
     {
@@ -579,11 +579,11 @@ public class GameController : MonoBehaviour
 
             var qua = Quaternion.identity;
 
-            GameObject ojb = Instantiate(templateDisc, pos, qua) as GameObject;
-            ojb.name = "Disc_" + (i + 1);
-            ojb.transform.parent = discs.transform;
+            GameObject obj = Instantiate(templateDisc, pos, qua) as GameObject;
+            obj.name = "Disc_" + (i + 1);
+            obj.transform.parent = discs.transform;
 
-            DiscMeshBuilder dmb = ojb.GetComponent<DiscMeshBuilder>();
+            DiscMeshBuilder dmb = obj.GetComponent<DiscMeshBuilder>();
             dmb.innerRadius = minDiscRadius;
             dmb.outerRadius = Mathf.Lerp(minDiscOuterRadius, maxDiscOuterRadius, relativeDiameter);
 
@@ -591,7 +591,7 @@ public class GameController : MonoBehaviour
             dmb.edgeRadius = thickness / 4;
             dmb.relativeDiameter = dmb.outerRadius / maxDiscOuterRadius;
 
-            ojb.SetActive(true);
+            obj.SetActive(true);
 
             var di = i;
             while (di > 17) di -= 18;
@@ -600,7 +600,7 @@ public class GameController : MonoBehaviour
 
             if (discMat != null)
             {
-                ojb.renderer.material = discMat;
+                obj.renderer.material = discMat;
             }
 
 
@@ -617,7 +617,7 @@ public class GameController : MonoBehaviour
                 }
             }
 
-            var dc = ojb.GetComponent<DiscController>();
+            var dc = obj.GetComponent<DiscController>();
             dc.index = i;
 
             disclist.Add(dc);
@@ -879,12 +879,12 @@ public class GameController : MonoBehaviour
         return true;
     }
 
-    private int CalculateScore(int level, int clicks, int optionalSolution)
+    private int CalculateScore(int level, int clicks, int optimalSolution)
     {
         // Per-level score: level*(level-2)*100 scaled by (optimal/actual)^2.5. Example: level 4
         // solved optimally in 15 moves gives 4*2*100*1 = 800; in 30 moves it gives 800*0.5^2.5,
         // about 141. Level 3 in 7 moves gives 300. The level 2 base is 0.
-        return (int)((level) * (level - 2) * 100f * Mathf.Pow((optionalSolution / (float)clicks), 2.5f));
+        return (int)((level) * (level - 2) * 100f * Mathf.Pow((optimalSolution / (float)clicks), 2.5f));
     }
 
     private void UpdateScore()
@@ -1078,7 +1078,7 @@ public class GameController : MonoBehaviour
 
     private int GetHintCount()
     {
-		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + Initial_Hints);
+		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + INITIAL_HINTS);
 		//0 is initial amount of hints
         int c = int.Parse(storedHints);
         return c;
@@ -1087,7 +1087,7 @@ public class GameController : MonoBehaviour
     {
 		// The count is reread from PlayerPrefs rather than the cached field, so the stored value
 		// decides. A non-numeric stored string throws.
-		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + Initial_Hints);
+		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + INITIAL_HINTS);
 		//0 is initial amount of hints
         int c = int.Parse(storedHints);
         // A count of zero consumes nothing and returns false, so no hint is shown.
@@ -1105,7 +1105,7 @@ public class GameController : MonoBehaviour
     public void AddHints(int count)
     {
 
-		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + Initial_Hints);
+		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + INITIAL_HINTS);
 		//0 is initial amount of hints
         int c = int.Parse(storedHints);
         c += count;

@@ -264,7 +264,7 @@ public class HanoiSocial
                     remotePlatform.ReportScore(level, lh.id, delegate(bool ok) {
                         // A board is marked for this service only after the service confirms, so a
                         // later sync can retry on failure.
-                        if(ok) lh.ReportedToRemoted(remoteMask);
+                        if(ok) lh.ReportedToRemote(remoteMask);
                         Debug.Log(ok ? "Reported highest level to remote platform. " : "Failed to report highest level to remote platform. ");
                     });
                 }
@@ -286,7 +286,7 @@ public class HanoiSocial
                 // Report highscore to remote server
                 if(autoSubmitToRemote && remotePlatform != null) {
                     remotePlatform.ReportScore(levelScore, lb.id, delegate(bool ok) {
-                        if (ok) lb.ReportedToRemoted(remoteMask);
+                        if (ok) lb.ReportedToRemote(remoteMask);
                         Debug.Log(ok ? "Reported level score to remote platform. " : "Failed to report level score to remote platform. ");
                     });
                 }
@@ -375,7 +375,7 @@ public class HanoiSocial
                 // Report karma to remote server
                 if (autoSubmitToRemote && remotePlatform != null) {
                     Action<bool> onReportScore = delegate (bool ok) {
-                        if(ok) lb.ReportedToRemoted(remoteMask);
+                        if(ok) lb.ReportedToRemote(remoteMask);
                         if (!ok) { Debug.Log("Failed to report highscore to remote server"); }
                     };
                     remotePlatform.ReportScore(score, lb.id, onReportScore);
@@ -421,7 +421,7 @@ public class HanoiSocial
         if(completed >= 100.0 && autoSubmitToRemote && remotePlatform != null) {
             remotePlatform.ReportProgress(A_DEMO, completed, delegate(bool ok) {
                 if(ok) {
-                    ((XMLAchievement)achievement).ReportedToRemoted(remoteMask);
+                    ((XMLAchievement)achievement).ReportedToRemote(remoteMask);
                 }
                 if (!ok) {
                     Debug.Log("Failed to report progress to remote platform. " + A_DEMO);
@@ -452,7 +452,7 @@ public class HanoiSocial
             if (autoSubmitToRemote && remotePlatform != null) {
                 remotePlatform.ReportProgress(id, 100.0, delegate(bool ok) {
                     if (ok) {
-                        ((XMLAchievement)achievement).ReportedToRemoted(remoteMask);
+                        ((XMLAchievement)achievement).ReportedToRemote(remoteMask);
                     }
                     Debug.Log(ok ? "Reported achievement to remote platform. " + id : "Failed to report progress to remote platform. " + id);
                 });
@@ -610,7 +610,7 @@ public class HanoiSocial
                 XMLAchievement capture2 = la;
                 Action<bool> onReport = delegate(bool ok) {
                     if (ok){
-                        capture2.ReportedToRemoted(remoteMask);
+                        capture2.ReportedToRemote(remoteMask);
                         Debug.Log("Reported achievement to remote platform. LocalAchievemet=" + capture2);
                     }
                     if (!ok) {
@@ -642,7 +642,7 @@ public class HanoiSocial
             remote.LoadScores(lb.id, delegate(IScore[] scores) {
             
                 Action<bool> onReport = delegate (bool ok) {
-                    if (ok) { lb_capture.ReportedToRemoted(remoteMask); Debug.Log("Reported Score to remote platform. localScore=" + lb_capture.localUserScore); }
+                    if (ok) { lb_capture.ReportedToRemote(remoteMask); Debug.Log("Reported Score to remote platform. localScore=" + lb_capture.localUserScore); }
                     if (!ok) { Debug.Log("Failed to report score to remote platform."); }
                 };
                 

@@ -328,17 +328,17 @@ public static class HanoiTower
     /// </summary>
     public static List<Move> Solve(GameState state)
     {
-        var A = state.Clone();
-        var B = state.Clone();
+        var stateB = state.Clone();
+        var stateC = state.Clone();
         // Discs are numbered 0 to level-1, so this is the largest disc.
         int level = state.level - 1;
-        var movesA = new List<Move>();
-        var movesB = new List<Move>();
-        Algo(A, level, Tower.B, movesA);
-        Algo(B, level, Tower.C, movesB);
+        var movesToB = new List<Move>();
+        var movesToC = new List<Move>();
+        Algo(stateB, level, Tower.B, movesToB);
+        Algo(stateC, level, Tower.C, movesToC);
 
         //return the shorter solution if there is one.
-        return (movesA.Count < movesB.Count) ? movesA : movesB;
+        return (movesToB.Count < movesToC.Count) ? movesToB : movesToC;
     }
 
     /// <summary>

@@ -150,7 +150,7 @@ namespace UnityEngine.SocialPlatforms
 		/// <summary>
 		/// Only ORs bits in; nothing in this class ever clears a reported flag.
 		/// </summary>
-		public void ReportedToRemoted(int maskId) {
+		public void ReportedToRemote(int maskId) {
 			reportedToRemote |= maskId;
 		}
 
@@ -256,7 +256,7 @@ namespace UnityEngine.SocialPlatforms
 		public bool IsReportedToRemote(int maskId) {
 			return ((reportedToRemote & maskId) == maskId);
 		}
-		public void ReportedToRemoted(int maskId) {
+		public void ReportedToRemote(int maskId) {
 			reportedToRemote |= maskId;
 		}
 

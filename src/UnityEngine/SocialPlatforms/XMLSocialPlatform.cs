@@ -648,11 +648,11 @@ namespace UnityEngine.SocialPlatforms
 			return (localUserScore as XMLScore).IsReportedToRemote (maskId);
 		}
 	
-		public void ReportedToRemoted (int maskId)
+		public void ReportedToRemote (int maskId)
 		{
 			if (localUserScore == null)
 				return;
-			(localUserScore as XMLScore).ReportedToRemoted (maskId);
+			(localUserScore as XMLScore).ReportedToRemote (maskId);
 		}
 		
 		public void PreSerialization ()

@@ -297,9 +297,9 @@ namespace com.garlebex.shapes
     public class MeshFactory
     {
         /// <summary>
-        /// Despite the name, this converts degrees to radians: 180 times it gives PI.
+        /// Degrees times this give radians: 180 times it gives PI.
         /// </summary>
-        public const float ANGLE_TO_2PI = Mathf.PI / 180f;
+        public const float DEG_TO_RAD = Mathf.PI / 180f;
         public const float SQRT_2 = 1.4142135f;        
         public const float PI = Mathf.PI;
 
@@ -398,12 +398,12 @@ namespace com.garlebex.shapes
             for (int circlePoint = 0; circlePoint < circlePoints; circlePoint++)
             {
                 CircularCoord circleCoord = circle[circlePoint];
-                float angle = circleCoord.angle * ANGLE_TO_2PI;
+                float angle = circleCoord.angle * DEG_TO_RAD;
                                 
                 Vector3 dirXZ = new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle));
                 Vector3 circleVec = new Vector3(dirXZ.x * circleCoord.radius, edge.y, dirXZ.z * circleCoord.radius);
                 
-                float normalAngle = circleCoord.normal * ANGLE_TO_2PI;
+                float normalAngle = circleCoord.normal * DEG_TO_RAD;
                 // The normal follows the coord's own normal angle, not its position angle, so
                 // shading can differ from the geometry.
                 Vector3 circleNormal = new Vector3(Mathf.Cos(normalAngle), 0, Mathf.Sin(normalAngle));
@@ -414,8 +414,8 @@ namespace com.garlebex.shapes
                         
                     // The edge angle rotates the whole profile in its vertical plane, which turns
                     // the rim toward top or bottom and inside or outside.
-                    float annulusAngle = (annulusCoord.angle + edge.angle) * ANGLE_TO_2PI;
-                    float normalAnnulusAngle = (annulusCoord.normal + edge.angle) * ANGLE_TO_2PI;
+                    float annulusAngle = (annulusCoord.angle + edge.angle) * DEG_TO_RAD;
+                    float normalAnnulusAngle = (annulusCoord.normal + edge.angle) * DEG_TO_RAD;
 
                     float c = Mathf.Cos(annulusAngle);
                     // The radial part is scaled by cos and the vertical part is sin, so the
@@ -480,12 +480,12 @@ namespace com.garlebex.shapes
             for (int circlePoint = 0; circlePoint < circlePoints; circlePoint++)
             {
                 CircularCoord circleCoord = circle[circlePoint];
-                float angle = circleCoord.angle * ANGLE_TO_2PI;
+                float angle = circleCoord.angle * DEG_TO_RAD;
 
                 Vector3 dirXZ = new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle));
                 Vector3 circleVec = new Vector3(dirXZ.x * circleCoord.radius, 0, dirXZ.z * circleCoord.radius);
 
-                float normalAngle = circleCoord.normal * ANGLE_TO_2PI;
+                float normalAngle = circleCoord.normal * DEG_TO_RAD;
                 Vector3 circleNormal = new Vector3(Mathf.Cos(normalAngle), 0, Mathf.Sin(normalAngle));
 
                 for (int annuluspoint = 0; annuluspoint < anulusPoints; annuluspoint++)
@@ -493,8 +493,8 @@ namespace com.garlebex.shapes
 
                     CircularCoord annulusCoord = annulus[annuluspoint];
 
-                    float annulusAngle = annulusCoord.angle * ANGLE_TO_2PI;
-                    float normalAnnulusAngle = annulusCoord.normal * ANGLE_TO_2PI;
+                    float annulusAngle = annulusCoord.angle * DEG_TO_RAD;
+                    float normalAnnulusAngle = annulusCoord.normal * DEG_TO_RAD;
 
                     float c = Mathf.Cos(annulusAngle);
                     Vector3 ringVec = new Vector3(dirXZ.x * c, Mathf.Sin(annulusAngle), dirXZ.z * c);
@@ -556,8 +556,8 @@ namespace com.garlebex.shapes
             float outside = band.innerside ? -1 : 1;
 
             foreach (CircularCoord coord in cp) {
-                float angle = coord.angle * ANGLE_TO_2PI;
-                float normal = coord.normal * ANGLE_TO_2PI;
+                float angle = coord.angle * DEG_TO_RAD;
+                float normal = coord.normal * DEG_TO_RAD;
 
                 float x = (Mathf.Cos(angle) * coord.radius);
                 float z = (Mathf.Sin(angle) * coord.radius);
@@ -610,7 +610,7 @@ namespace com.garlebex.shapes
                 int index = 0;
                 foreach (CircularCoord coord in circle)
                 {
-                    float angle = coord.angle * ANGLE_TO_2PI;
+                    float angle = coord.angle * DEG_TO_RAD;
                     Vector3 vertex = new Vector3(Mathf.Cos(angle) * coord.radius, lid.y, Mathf.Sin(angle) * coord.radius);
                     vertexIndex[index++] = mb.AddVertex(vertex, normal);
                 }
@@ -652,14 +652,14 @@ namespace com.garlebex.shapes
                 int index = 0;
                 foreach (CircularCoord coord in innerCircle)
                 {
-                    float angle = coord.angle * ANGLE_TO_2PI;
+                    float angle = coord.angle * DEG_TO_RAD;
                     Vector3 vertex = new Vector3(Mathf.Cos(angle) * coord.radius, lid.y, Mathf.Sin(angle) * coord.radius);
                     vertexIndexInner[index++] = mb.AddVertex(vertex, normal);
                 }
                 index = 0;
                 foreach (CircularCoord coord in outerCircle)
                 {
-                    float angle = coord.angle * ANGLE_TO_2PI;
+                    float angle = coord.angle * DEG_TO_RAD;
                     Vector3 vertex = new Vector3(Mathf.Cos(angle) * coord.radius, lid.y, Mathf.Sin(angle) * coord.radius);
                     vertexIndexOuter[index++] = mb.AddVertex(vertex, normal);
                 }
