@@ -29,7 +29,7 @@ public class DiscController : MonoBehaviour {
 		float destY = y;
 		float destX = x;
 		// Tower k sits at x = (k - 1) * 2, so towers 0, 1 and 2 are at -2, 0 and 2.
-		destX = (float) (stack - 1) * 2;
+		destX = (stack - 1) * 2;
 		float deltaX = destX - x;
 		// A disc still off its tower keeps hover height after release, so it clears other stacks
 		// before descending.
@@ -78,7 +78,7 @@ public class DiscController : MonoBehaviour {
 				if (gameController.SFXOn())
 				{
 					this.audio.clip = this.down;
-					this.audio.volume = Mathf.Lerp(0.6f, 1.4f, (float) this.index / (float) gameController.currentLevel);
+					this.audio.volume = Mathf.Lerp(0.6f, 1.4f, (float) this.index / gameController.currentLevel);
 					this.audio.Play();
 				}
 			}

@@ -70,14 +70,14 @@ public class DiscMesh : MonoBehaviour {
 			// The outer wall runs j downward so the profile loop keeps one direction, mirroring
 			// the inner wall.
 			for (var j = halfSections - 1; j >= halfSections - curveSections; --j) {
-				float beta = (float)j * Mathf.PI / (halfSections - 1) - Mathf.PI / 2;
+				float beta = j * Mathf.PI / (halfSections - 1) - Mathf.PI / 2;
 				Vector3 centerVector = (outerRadius - edgeRadius + Mathf.Cos(beta) * edgeRadius) * segmentVector;
 				
 				Vector3 upVector = new Vector3(0, Mathf.Sin(beta) * edgeRadius + thickness / 2 - edgeRadius, 0);
 				vertices[curVertex++] = centerVector + upVector;
 			}
 			for (var j = halfSections - 1 - curveSections; j >= 0; --j) {
-				float beta = (float)j * Mathf.PI / (halfSections - 1) - Mathf.PI / 2;
+				float beta = j * Mathf.PI / (halfSections - 1) - Mathf.PI / 2;
 				Vector3 centerVector = (outerRadius - edgeRadius + Mathf.Cos(beta) * edgeRadius) * segmentVector;
 				
 				Vector3 upVector = new Vector3(0, Mathf.Sin(beta) * edgeRadius - thickness / 2 + edgeRadius, 0);

@@ -78,8 +78,8 @@ public class GameController : MonoBehaviour
         gameMusic.time = 20;
         gameMusic.Play();
 
-        sw = Screen.width / (float)1600.0;
-        sh = Screen.height / (float)1200.0;
+        sw = Screen.width / 1600f;
+        sh = Screen.height / 1200f;
         guiScale = new Vector3(sw, sh, 1);
         
 
@@ -191,7 +191,7 @@ public class GameController : MonoBehaviour
             int totalHighScore = achievements.GetHighScore();
             int yPosition = 200;
             GUI.Label(new Rect(240F, yPosition, 800, 160), "High Score");
-            GUI.Label(new Rect(1200F, yPosition, 400, 160), totalHighScore <= 0 ? "--" : string.Format("{0:0,0}", (double)totalHighScore));
+            GUI.Label(new Rect(1200F, yPosition, 400, 160), totalHighScore <= 0 ? "--" : string.Format("{0:0,0}", totalHighScore));
 
             for (int i = 1; i < numberOfScores; i++)
             {
@@ -205,7 +205,7 @@ public class GameController : MonoBehaviour
 
                 GUI.Label(new Rect(240F, yPosition, 400, 160), "Level");
                 GUI.Label(new Rect(640F, yPosition, 400, 160), "" + level);
-                GUI.Label(new Rect(1200F, yPosition, 400, 160),  string.Format("{0:0,0}", (double)levelScore));
+                GUI.Label(new Rect(1200F, yPosition, 400, 160),  string.Format("{0:0,0}", levelScore));
             }
         }
 
@@ -997,8 +997,7 @@ public class GameController : MonoBehaviour
         string serialized = PlayerPrefs.GetString("SaveGame", string.Empty);
         if (serialized == string.Empty)  return null;
 
-        var gameState = HanoiTower.GameState.Deserialize(serialized);
-        return gameState;
+        return HanoiTower.GameState.Deserialize(serialized);
     }
 
     public void SaveGame()
@@ -1080,8 +1079,7 @@ public class GameController : MonoBehaviour
     {
 		string storedHints = PlayerPrefs.GetString(KEY_HINTS, "" + INITIAL_HINTS);
 		//0 is initial amount of hints
-        int c = int.Parse(storedHints);
-        return c;
+        return int.Parse(storedHints);
     }
     public bool ConsumeHint()
     {

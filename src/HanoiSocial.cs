@@ -225,14 +225,12 @@ public class HanoiSocial
         lb.timeScope = TimeScope.AllTime;
         lb.title = "Level " + level;
         lb.userScope = UserScope.FriendsOnly;
-        lb.timeScope = TimeScope.AllTime;
         return lb;
     }
 
     // Create a AchievementDescription based on achievement title and level etc.
     private AchievementDescription CreateLevelAchievementDescription(int level) {
-        AchievementDescription ad = new AchievementDescription(A_LEVELS[level], "Level " + level, icon, "Level " + level + " solved.", "Can you solve level " + level + "?", hidden: level >= 15, points: L_POINTS[level]);
-        return ad;
+        return new AchievementDescription(A_LEVELS[level], "Level " + level, icon, "Level " + level + " solved.", "Can you solve level " + level + "?", hidden: level >= 15, points: L_POINTS[level]);
     }
 
 
@@ -607,11 +605,10 @@ public class HanoiSocial
             // for each local achievement that isn't reported to remote, if missing on remote then report it and mark report as done.
             // if differs from remote, then update achievement.
             foreach (XMLAchievement la in localPlatform.achievements) {
-                XMLAchievement capture2 = la;
                 Action<bool> onReport = delegate(bool ok) {
                     if (ok){
-                        capture2.ReportedToRemote(remoteMask);
-                        Debug.Log("Reported achievement to remote platform. LocalAchievemet=" + capture2);
+                        la.ReportedToRemote(remoteMask);
+                        Debug.Log("Reported achievement to remote platform. LocalAchievemet=" + la);
                     }
                     if (!ok) {
                         Debug.Log("Failed to report achievement to remote platform.");
@@ -636,13 +633,11 @@ public class HanoiSocial
 
         // Load remote scores
         foreach (XMLLeaderboard lb in localPlatform.leaderboards) {
-            // A separate copy for the delayed report callback.
-            XMLLeaderboard lb_capture = lb;
             lb.LoadScores(null); // Reload local scores into leaderboard for debug output.
             remote.LoadScores(lb.id, delegate(IScore[] scores) {
             
                 Action<bool> onReport = delegate (bool ok) {
-                    if (ok) { lb_capture.ReportedToRemote(remoteMask); Debug.Log("Reported Score to remote platform. localScore=" + lb_capture.localUserScore); }
+                    if (ok) { lb.ReportedToRemote(remoteMask); Debug.Log("Reported Score to remote platform. localScore=" + lb.localUserScore); }
                     if (!ok) { Debug.Log("Failed to report score to remote platform."); }
                 };
                 

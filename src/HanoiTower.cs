@@ -298,8 +298,7 @@ public static class HanoiTower
 
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
             var x = encoding.GetChars(ms.ToArray());
-            var xml = new System.String(x);
-            return xml;
+            return new System.String(x);
         }
     }
 

@@ -163,8 +163,7 @@ namespace UnityEngine.SocialPlatforms
 			// The reported mask is copied only from another XMLAchievement; for any other source
 			// this object keeps its current mask.
 			if(other is XMLAchievement){
-				XMLAchievement otherXML = (XMLAchievement)other;
-				reportedToRemote = otherXML.reportedToRemote;
+				reportedToRemote = ((XMLAchievement)other).reportedToRemote;
 			}
 		}
 
@@ -290,8 +289,7 @@ namespace UnityEngine.SocialPlatforms
 			leaderboardID = score.leaderboardID;
 			rank = score.rank;
 			if(score is XMLScore){
-				XMLScore sco = (XMLScore)score;
-				reportedToRemote = sco.reportedToRemote;
+				reportedToRemote = ((XMLScore)score).reportedToRemote;
 			}
 		}
 

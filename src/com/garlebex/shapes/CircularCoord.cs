@@ -54,8 +54,7 @@ public struct CircularCoord {
 	public static float Tangent(CircularCoord from, CircularCoord to) {
 		float x = to.X () - from.X ();
 		float y = to.Y () - from.Y ();
-		float tn = Atan (x, y);
-		return tn;
+		return Atan (x, y);
 	}
 
 	/// <summary>

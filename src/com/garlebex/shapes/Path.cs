@@ -124,7 +124,6 @@ public class Path {
 
 		Path edit = new Path ();
 		edit.closedCircuit = false;
-		List<CircularCoord> check = new List<CircularCoord> ();
 
 		for (int i = 0, n = points.Count + (closedCircuit ? 1 : 0); i < n; i++) {
 			int j = i % points.Count;
@@ -148,7 +147,6 @@ public class Path {
 						edit.points.Add (item);
 					}
 				}
-				check.Add (item);
 			}
 		}
 		return paths.ToArray();
@@ -519,7 +517,6 @@ public class Path {
 			int j2 = (i + 1) % s;
 			CircularCoord c1 = path.points [j1];
 			CircularCoord c2 = path.points [j2];
-			bool goingDown = c2.radius < c1.radius;
 			float tn = CircularCoord.Tangent (c1, c2);
 			// Side direction minus 90° faces outward for this counter-clockwise order, kept within
 			// 0..360.

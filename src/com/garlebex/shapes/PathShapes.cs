@@ -78,8 +78,7 @@ public class AsIs : PathShaper {
 		if (dimensions.width == 1.0f) {
 			return path;
 		} else {
-			Path cloned = path.Clone ().AdjustRange (0, dimensions.width);
-			return cloned;
+			return path.Clone ().AdjustRange (0, dimensions.width);
 		}
 	}
 }
@@ -177,8 +176,7 @@ public class NoEdgeShaper : PathShaper {
 	}
 
 	public Path Build(MeshQuality quality, Dimensions dimensions) {
-		Path path = new Path ();
-		return path;
+		return new Path ();
 	}
 }
 

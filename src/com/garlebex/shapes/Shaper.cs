@@ -76,8 +76,7 @@ namespace com.garlebex.shapes
         public int AddVertex(Vector3 v, Vector3 n)
         {
             // The returned index is local to the current fold, not to the whole mesh.
-            int index = Fold().AddVertex(v, n);
-            return index;
+            return Fold().AddVertex(v, n);
         }
 
         public void AddTriangle(int a, int b, int c)
@@ -334,8 +333,7 @@ namespace com.garlebex.shapes
 
         public MeshDescription CreateMeshDescription(Shaper shaper)
         {
-            MeshDescription mesh = shaper.Build(meshQuality, dimensions);
-            return mesh;
+            return shaper.Build(meshQuality, dimensions);
         }
 
         /// <summary>
@@ -685,10 +683,10 @@ namespace com.garlebex.shapes
                     int ix1l = (ix0 + 1) / ipoints;
                     int ox1l = (ox0 + 1) / opoints;
 
-                    float angleix = (float) innerCircle[ix].angle + ixl * 360;
-                    float angleox = (float) outerCircle[ox].angle + oxl * 360;
-                    float angleix1 = (float) innerCircle[ix1].angle + ix1l * 360;
-                    float angleox1 = (float) outerCircle[ox1].angle + ox1l * 360;
+                    float angleix = innerCircle[ix].angle + ixl * 360;
+                    float angleox = outerCircle[ox].angle + oxl * 360;
+                    float angleix1 = innerCircle[ix1].angle + ix1l * 360;
+                    float angleox1 = outerCircle[ox1].angle + ox1l * 360;
                     
                     // Compares the midpoints of the next segment on each ring; the ring whose
                     // segment comes first in angle gives two vertices and advances.
