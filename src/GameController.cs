@@ -417,16 +417,10 @@ public class GameController : MonoBehaviour
         }
         
         // A tap (mouse-up) during the demo opens the main menu. A showing hint blocks it.
-        switch(back && demomode && menu == Menu.Game && !showHint)
+        if (back && demomode && menu == Menu.Game && !showHint)
         {
-            
-            case true: SetMenu(Menu.MainMenu);
-                break;
-            case false: break;
+            SetMenu(Menu.MainMenu);
         }
-        return;
-
-
     }
     
     void Update()

@@ -454,11 +454,11 @@ public class Path {
 		path.CloseLine ();
 
 		da += 45;
-		path.LineTo (da, da - 45, 1.4142135f * hlf);
+		path.LineTo (da, da - 45, MeshFactory.SQRT_2 * hlf);
 		path.CloseLine ();
 
 		da += 90;
-		path.LineTo (da, da - 45, 1.4142135f * hlf);
+		path.LineTo (da, da - 45, MeshFactory.SQRT_2 * hlf);
 		path.CloseLine ();
 
 		path.closedCircuit = true;
